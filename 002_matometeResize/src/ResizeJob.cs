@@ -73,12 +73,12 @@ namespace matometeResize
                 }
                 if (options.CopyFolderFlag)
                 {
-                    targetPath = options.CopyFolderPath + "\\" + fileName;
+                    targetPath = options.CopyFolderPath + System.IO.Path.DirectorySeparatorChar + fileName;
 
                 }
                 else
                 {
-                    targetPath = System.IO.Path.GetDirectoryName(path) + "\\" + fileName;
+                    targetPath = System.IO.Path.GetDirectoryName(path) + System.IO.Path.DirectorySeparatorChar + fileName;
                 }
                 string destPath;
                 // "jpeg" becomes the "jpg" extension, so the existence check and the JPEG save use
@@ -257,6 +257,10 @@ namespace matometeResize
                     this.Options.RotateFlipType = RotateFlipType.Rotate270FlipNone;
                     break;
             }
+            // Mono の libgdiplus は描画済みの 24bpp 画像を回転すると二重解放で落ちるため、複製を回転する
+            Bitmap drawnImage = distImage;
+            distImage = drawnImage.Clone(new Rectangle(0, 0, drawnImage.Width, drawnImage.Height), drawnImage.PixelFormat);
+            drawnImage.Dispose();
             // Rotation runs after filtering, so filters always see the unrotated image.
             distImage.RotateFlip(this.Options.RotateFlipType);
             return distImage;

@@ -69,6 +69,7 @@ namespace matometeResize
 		[System.Xml.Serialization.XmlArrayItem(Type = typeof(PluginGraphicFilter.AbstractPluginGrapchiFilter))]
 		ArrayList filters;
 
+		[System.ComponentModel.Browsable(false)]
 		public ArrayList Filters
 		{
 			set
@@ -225,6 +226,7 @@ namespace matometeResize
 		
 		string[] paths;
 		
+		[System.ComponentModel.Browsable(false)]
 		public string[] Paths
 		{
 			set
@@ -239,8 +241,8 @@ namespace matometeResize
 		#region ICloneable メンバ
 
 		/// <summary>
-		/// Only the fields assigned below are copied. InterpolationMode, RotateFlipType,
-		/// FileOverWriteFlag, Filters and Paths keep their defaults in the copy.
+		/// Only the fields assigned below are copied. Paths keeps its default in the copy; Filters
+		/// is the same list, so the copy runs the same filter instances.
 		/// </summary>
 		public object Clone()
 		{
@@ -255,6 +257,10 @@ namespace matometeResize
 			result.copyFolderPath=this.copyFolderPath;
 			result.ratioFlag=this.ratioFlag;
 			result.resizeFlag=this.resizeFlag;
+			result.interpolationMode=this.interpolationMode;
+			result._RotateFlipType=this._RotateFlipType;
+			result.fileOverWriteFlag=this.fileOverWriteFlag;
+			result.filters=this.filters;
 			return result;
 		}
 
