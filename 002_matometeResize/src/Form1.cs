@@ -221,6 +221,14 @@ namespace matometeResize
             return (string)type.GetMethod("GetFilterName").Invoke(null, null);
         }
 
+        // フィルターを初期化して追加済み一覧に載せる
+        private void ListFilter(AbstractPluginGrapchiFilter filter)
+        {
+            filter.Init();
+            filter.OwnedForm(this);
+            listBox2.Items.Add(GetFilterName(filter.GetType()));
+        }
+
         private void Form1_Load(object sender, EventArgs e)
         {
             // 前回のオプションを復元。フィルターは初期化し直す
@@ -232,9 +240,7 @@ namespace matometeResize
                 }
                 foreach (AbstractPluginGrapchiFilter filter in ResizeOptions.Filters)
                 {
-                    filter.Init();
-                    filter.OwnedForm(this);
-                    listBox2.Items.Add(GetFilterName(filter.GetType()));
+                    ListFilter(filter);
                 }
             }
             else
@@ -295,10 +301,8 @@ namespace matometeResize
             if (listBox1.SelectedIndex >= 0)
             {
                 AbstractPluginGrapchiFilter filter = (AbstractPluginGrapchiFilter)Activator.CreateInstance((Type)filterTypes[listBox1.SelectedIndex]);
-                filter.Init();
-                filter.OwnedForm(this);
+                ListFilter(filter);
                 ResizeOptions.Filters.Add(filter);
-                listBox2.Items.Add(listBox1.SelectedItem);
             }
         }
 

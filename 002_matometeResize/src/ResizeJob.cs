@@ -258,9 +258,12 @@ namespace matometeResize
                     break;
             }
             // Mono の libgdiplus は描画済みの 24bpp 画像を回転すると二重解放で落ちるため、複製を回転する
-            Bitmap drawnImage = distImage;
-            distImage = drawnImage.Clone(new Rectangle(0, 0, drawnImage.Width, drawnImage.Height), drawnImage.PixelFormat);
-            drawnImage.Dispose();
+            if (this.Options.RotateFlipType != RotateFlipType.RotateNoneFlipNone)
+            {
+                Bitmap drawnImage = distImage;
+                distImage = drawnImage.Clone(new Rectangle(0, 0, drawnImage.Width, drawnImage.Height), drawnImage.PixelFormat);
+                drawnImage.Dispose();
+            }
             // Rotation runs after filtering, so filters always see the unrotated image.
             distImage.RotateFlip(this.Options.RotateFlipType);
             return distImage;
