@@ -138,6 +138,11 @@ namespace AddPicturePluginFilter
 
         public override void Dispose()
         {
+            // 読み込んだ画像を解放
+            if (image != null)
+            {
+                image.Dispose();
+            }
         }
 
         public override void Init()

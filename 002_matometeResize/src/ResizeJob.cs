@@ -47,10 +47,12 @@ namespace matometeResize
         public SusieCenterControl SusieCenterControl;
         public void Start()
         {
+            Image srcImage = null;
+            Bitmap distImage = null;
             try
             {
-                Image srcImage = GetSrcImage();
-                Bitmap distImage = MakeBitmap(srcImage);
+                srcImage = GetSrcImage();
+                distImage = MakeBitmap(srcImage);
                 // Disposing the source releases the file that Image.FromFile holds open, before
                 // any save into the same folder.
                 if (srcImage != null)
@@ -135,6 +137,15 @@ namespace matometeResize
             catch (Exception exc)
             {
                 ErrorString = exc.Message;
+                // 失敗時も読み込んだ画像と出力画像を解放
+                if (srcImage != null)
+                {
+                    srcImage.Dispose();
+                }
+                if (distImage != null)
+                {
+                    distImage.Dispose();
+                }
                 Ended(this, null);
             }
         }
@@ -156,16 +167,16 @@ namespace matometeResize
                     lock (typeof(ResizeJob))
                     {
                         system = SusieCenterControl.ImportIsSupportes(path, source);
-                        // -1 means no plugin accepts this file. The job then gets a null image.
+                        // -1 means no plugin accepts this file. The job then fails with that cause.
                         if (system == -1)
                         {
-                            return null;
+                            throw new Exception("対応する Susie プラグインがありません");
                         }
                         // The returned length sizes the buffer that GetPictureFile fills next.
                         data_len = SusieCenterControl.TTFACenterControl_SetPictureFile(system, source, (uint)source.Length);
                         if (data_len == -1)
                         {
-                            return null;
+                            throw new Exception("Susie プラグインで読み込めません");
 
                         }
                         data = new byte[data_len];
@@ -208,6 +219,7 @@ namespace matometeResize
                     Graphics g = Graphics.FromImage(distImage);
                     g.InterpolationMode = options.InterpolationMode;
                     g.DrawImage(srcImage, 0, 0, srcImage.Width, srcImage.Height);
+                    g.Dispose();
                 }
                 else if (options.RatioFlag == false)
                 {
@@ -216,6 +228,7 @@ namespace matometeResize
                     Graphics g = Graphics.FromImage(distImage);
                     g.InterpolationMode = options.InterpolationMode;
                     g.DrawImage(srcImage, 0, 0, options.Width, options.Height);
+                    g.Dispose();
                 }
                 else if (options.RatioFlag == true)
                 {
@@ -228,6 +241,7 @@ namespace matometeResize
                     Graphics g = Graphics.FromImage(distImage);
                     g.InterpolationMode = options.InterpolationMode;
                     g.DrawImage(srcImage, 0, 0, width, heigth);
+                    g.Dispose();
                 }
             }
             catch (Exception exc)

@@ -241,8 +241,8 @@ namespace matometeResize
 		#region ICloneable メンバ
 
 		/// <summary>
-		/// Only the fields assigned below are copied. Paths keeps its default in the copy; Filters
-		/// is the same list, so the copy runs the same filter instances.
+		/// Every field is copied. Filters is the same list, so the copy runs the same filter
+		/// instances.
 		/// </summary>
 		public object Clone()
 		{
@@ -261,6 +261,7 @@ namespace matometeResize
 			result._RotateFlipType=this._RotateFlipType;
 			result.fileOverWriteFlag=this.fileOverWriteFlag;
 			result.filters=this.filters;
+			result.paths=this.paths;
 			return result;
 		}
 

@@ -137,6 +137,8 @@ public class ResizeJobTests
             Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(3, 1).ToArgb());
             Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(2, 1).ToArgb());
         }
+        filter.Dispose();
+        Assert.Throws<ArgumentException>(() => filter.Image.Width);
 
         AddPicturePluginFilter.AddPicturePluginFilter empty = new AddPicturePluginFilter.AddPicturePluginFilter();
         empty.Init();
