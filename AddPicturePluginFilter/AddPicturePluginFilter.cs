@@ -154,7 +154,7 @@ namespace AddPicturePluginFilter
 
             // 画像読み込み
 
-            if (path != null && Path != "" && path != string.Empty)
+            if (path != null && path != "")
             {
                 // Image.FromFile keeps the file open while the image lives and throws if the file
                 // is missing or not an image.

@@ -233,14 +233,14 @@ namespace matometeResize
                 else if (options.RatioFlag == true)
                 {
                     int width = 0;
-                    int heigth = 0;
-                    // Fills width and heigth through ref with the size derived from the source and
+                    int height = 0;
+                    // Fills width and height through ref with the size derived from the source and
                     // the option bounds.
-                    StaticFunctions.adjustWindowSize(srcImage.Width, srcImage.Height, options.Width, options.Height, ref width, ref heigth);
-                    distImage = new Bitmap(width, heigth);
+                    StaticFunctions.adjustWindowSize(srcImage.Width, srcImage.Height, options.Width, options.Height, ref width, ref height);
+                    distImage = new Bitmap(width, height);
                     Graphics g = Graphics.FromImage(distImage);
                     g.InterpolationMode = options.InterpolationMode;
-                    g.DrawImage(srcImage, 0, 0, width, heigth);
+                    g.DrawImage(srcImage, 0, 0, width, height);
                     g.Dispose();
                 }
             }
@@ -309,7 +309,7 @@ namespace matometeResize
         {
             // Jpeg画像用のエンコーダ情報取得
             EncoderParameters encoderParams = new EncoderParameters(1);
-            EncoderParameter encoderParam = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)quality);
+            EncoderParameter encoderParam = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, quality);
             encoderParams.Param[0] = encoderParam;
             ImageCodecInfo imageCodecInfo = GetEncoderInfo("image/jpeg");
             // 保存
@@ -319,15 +319,15 @@ namespace matometeResize
         /// <summary>
         /// エンコーダ情報の検索メソッド
         /// </summary>
-        /// <param name="mineType">マインドタイプ</param>
+        /// <param name="mimeType">MIMEタイプ</param>
         /// <returns>エンコーダ情報</returns>
-        private static ImageCodecInfo GetEncoderInfo(String mineType)
+        private static ImageCodecInfo GetEncoderInfo(String mimeType)
         {
             // Returns null when no installed encoder has the requested MIME type.
             ImageCodecInfo[] encoders = ImageCodecInfo.GetImageEncoders();
             foreach (ImageCodecInfo encoder in encoders)
             {
-                if (encoder.MimeType == mineType)
+                if (encoder.MimeType == mimeType)
                 {
                     return encoder;
                 }
@@ -403,11 +403,11 @@ namespace matometeResize
         private void Form2_Load(object sender, EventArgs e)
         {
             // Lists only plugins whose versionString is "00IN".
-            foreach (SusieCenterControl.SusieControl a in SusieCenterControl.susieControls)
+            foreach (SusieCenterControl.SusieControl susieControl in SusieCenterControl.susieControls)
             {
-                if (a.versionString == "00IN")
+                if (susieControl.versionString == "00IN")
                 {
-                    listBox2.Items.Add(a.pluginName);
+                    listBox2.Items.Add(susieControl.pluginName);
                 }
             }
         }
